@@ -175,7 +175,7 @@ public class ScoresAndAchievementsManager
 		{
 			int index;
 			
-			index = rank - scores[0].rank + 1;			
+			index = rank - scores[0].rank;			
 			
 			if(index >= 0 && index < scores.Count)
 			{

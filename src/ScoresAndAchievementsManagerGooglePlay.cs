@@ -56,6 +56,7 @@ public class ScoresAndAchievementsManagerGooglePlay : ScoresAndAchievementsManag
 	{
 		Debug.Log("[ScoresAndAchievementsManager] authenticationSucceededEvent( " + user_id + " )");
         _connected = true;
+        _localPlayerId = user_id;
 
 		PlayGameServices.reloadAchievementAndLeaderboardData();
 	}
@@ -111,12 +112,20 @@ public class ScoresAndAchievementsManagerGooglePlay : ScoresAndAchievementsManag
 	void loadScoresSucceededEvent(List<GPGScore> scores)
 	{
         _leaderboards = scores;
+        foreach (GPGScore score in scores)
+        {
+            _globalScores.Add(new Score { score = score.value, playerId = score.playerId, rank = score.rank });
+            if (score.playerId == _localPlayerId)
+                _globalRank = score.rank;
+        }
+        _scoreLoadState = ScoreLoadStates.Done;
 
 		Debug.Log("[ScoresAndAchievementsManager] loadScoresSucceededEvent(" + scores + ")");		
 	}
 	
 	void loadScoresFailedEvent(string leaderboardId, string error)
 	{
+		_scoreLoadState = ScoreLoadStates.Error;
 		Debug.Log("[ScoresAndAchievementsManager] loadScoresFailedEvent(" + leaderboardId + ", " + error +")");
 	}
 
@@ -153,7 +162,7 @@ public class ScoresAndAchievementsManagerGooglePlay : ScoresAndAchievementsManag
         case Achievements.Bronze_Medal:
             return "YOUR_ACHIEVEMENT_ID_BRONZE_MEDAL";
         case Achievements.Silver_Start:
-            return "YOUR_ACHIEVEMENT_ID_BRONZE_START";
+            return "YOUR_ACHIEVEMENT_ID_SILVER_START";
         case Achievements.Silver_Medal:
             return "YOUR_ACHIEVEMENT_ID_SILVER_MEDAL";
         case Achievements.Gold_Start:
@@ -239,6 +248,7 @@ public class ScoresAndAchievementsManagerGooglePlay : ScoresAndAchievementsManag
 		    _globalRank = -1;		
 		
 		    _scoreLoadState = ScoreLoadStates.LocalScore;
+		    _lastScoreLoadTime = Time.time;
 		
 		    LoadScoresForLocalPlayer();
 		}
@@ -247,6 +257,7 @@ public class ScoresAndAchievementsManagerGooglePlay : ScoresAndAchievementsManag
     public override void LoadScoresForLocalPlayer()
     {
 	    _localScores.Clear();
+	    PlayGameServices.loadScoresForLeaderboard(GetLeaderboardId(Leaderboards.Best_Score), GPGLeaderboardTimeScope.AllTime);
     }
 
     public override void LoadPlayerData(string playerId)
