@@ -16,10 +16,7 @@ public static class Program
 
     public static void Main()
     {
-        Screen.width = 640;
-        Screen.height = 960;
-        Application.quitting += () => _quit = true;
-        new GameObject("Main").AddComponent<MmmFingersMain>();
+        Start();
 
         string line;
         while (!_quit && (line = Console.ReadLine()) != null)
@@ -82,7 +79,16 @@ public static class Program
         }
     }
 
-    private static void RunFrame()
+    // The game's scene: one GameObject with MmmFingersMain, on a 640x960 screen.
+    public static void Start()
+    {
+        Screen.width = 640;
+        Screen.height = 960;
+        Application.quitting += () => _quit = true;
+        new GameObject("Main").AddComponent<MmmFingersMain>();
+    }
+
+    public static void RunFrame()
     {
         Time.deltaTime = FrameSeconds;
         Time.time += FrameSeconds;

@@ -1,5 +1,5 @@
-// Stand-in for the AdMob ad plug-in (an ad service, not rebuilt): it prints what it is asked.
-// An interstitial asked for is ready at once.
+// Stand-in for the AdMob ad plug-in (an ad service, not rebuilt): it prints what it is asked. No
+// interstitial ever arrives, so none is ready.
 using UnityEngine;
 
 public enum AdMobBanner
@@ -14,8 +14,6 @@ public enum AdMobLocation
 
 public static class AdMob
 {
-    private static bool _interstitialReady;
-
     public static void setTestDevices(string[] testDevices)
     {
         Debug.Log("AdMob: test devices " + string.Join(", ", testDevices));
@@ -33,19 +31,17 @@ public static class AdMob
 
     public static bool isInterstitalReady()
     {
-        return _interstitialReady;
+        return false;
     }
 
     public static void requestInterstital(string androidAdUnitId, string iosAdUnitId)
     {
         Debug.Log("AdMob: interstitial requested");
-        _interstitialReady = true;
     }
 
     public static void displayInterstital()
     {
         Debug.Log("AdMob: interstitial shown");
-        _interstitialReady = false;
     }
 }
 
