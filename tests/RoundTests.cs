@@ -75,6 +75,18 @@ public class RoundTests
     }
 
     [Fact]
+    public void RoundsMoveTheAchievementsOn()
+    {
+        InGame.Run(0.1f);
+        float completion = LocalAchievements.instance.CalcCompletion();
+        uint total = LocalAchievements.instance.GetAchievement(Achievements.Two_Fifty_K).valueCurrent;
+
+        InGame.PlayRound(1f);
+        Assert.Equal(total + 10, LocalAchievements.instance.GetAchievement(Achievements.Two_Fifty_K).valueCurrent);
+        Assert.True(LocalAchievements.instance.CalcCompletion() > completion);
+    }
+
+    [Fact]
     public void AdsShowFromTheTenthGameAndTheBackKeyClosesThem()
     {
         string directory = Player.NewDirectory();
