@@ -1,25 +1,27 @@
 using UnityEngine;
 
-// The upper jaw: its teeth along the bottom edge, gum filling the rest of the given height.
-public class JawTop : FContainer
+// A jaw of the given height: its teeth along one edge (teethSide -1 the bottom, 1 the top), gum
+// filling the rest.
+public class Jaw : FContainer
 {
-    private float _width;
-    private float _height;
+    protected float _width;
+    protected float _height;
+    protected FSprite _teeth;
 
-    public JawTop(float height)
+    protected Jaw(string teethElementName, float height, float teethSide)
     {
-        FSprite teeth = new FSprite("Jaw_Top");
-        _width = teeth.width;
+        _teeth = new FSprite(teethElementName);
+        _width = _teeth.width;
         _height = height;
 
         FSprite gum = new FSprite("Jaw_Gum");
         gum.width = _width;
-        gum.height = _height - teeth.height;
-        gum.y = _height * 0.5f - gum.height * 0.5f;
+        gum.height = _height - _teeth.height;
+        gum.y = -teethSide * (_height - gum.height) * 0.5f;
         AddChild(gum);
 
-        teeth.y = -_height * 0.5f + teeth.height * 0.5f;
-        AddChild(teeth);
+        _teeth.y = teethSide * (_height - _teeth.height) * 0.5f;
+        AddChild(_teeth);
     }
 
     public float width
@@ -33,36 +35,29 @@ public class JawTop : FContainer
     }
 }
 
-// The lower jaw: its teeth along the top edge, gum below, and a tongue that licks along the teeth.
-public class JawBottom : FContainer
+public class JawTop : Jaw
+{
+    public JawTop(float height) : base("Jaw_Top", height, -1f)
+    {
+    }
+}
+
+// The lower jaw, with a tongue behind its teeth that licks along them.
+public class JawBottom : Jaw
 {
     private const float _lickSeconds = 1.0f;
 
-    private float _width;
-    private float _height;
     private FSprite _tongue;
     private float _tongueRestY;
     private float _lickProgress = 1f;
 
-    public JawBottom(float height)
+    public JawBottom(float height) : base("Jaw_Bottom", height, 1f)
     {
-        FSprite teeth = new FSprite("Jaw_Bottom");
-        _width = teeth.width;
-        _height = height;
-
-        FSprite gum = new FSprite("Jaw_Gum");
-        gum.width = _width;
-        gum.height = _height - teeth.height;
-        gum.y = -_height * 0.5f + gum.height * 0.5f;
-        AddChild(gum);
-
         _tongue = new FSprite("Tongue");
-        _tongueRestY = _height * 0.5f - teeth.height - _tongue.height * 0.5f;
+        _tongueRestY = _height * 0.5f - _teeth.height - _tongue.height * 0.5f;
         _tongue.y = _tongueRestY;
         AddChild(_tongue);
-
-        teeth.y = _height * 0.5f - teeth.height * 0.5f;
-        AddChild(teeth);
+        _tongue.MoveBehindOtherNode(_teeth);
     }
 
     public void Lick()
@@ -78,16 +73,6 @@ public class JawBottom : FContainer
         _lickProgress = Mathf.Clamp01(_lickProgress + time / _lickSeconds);
         _tongue.x = NMMath.Lerp(-_width * 0.25f, _width * 0.25f, _lickProgress);
         _tongue.y = _tongueRestY + NMMath.C_curve(_lickProgress) * _tongue.height;
-    }
-
-    public float width
-    {
-        get { return _width; }
-    }
-
-    public float height
-    {
-        get { return _height; }
     }
 }
 

@@ -14,7 +14,6 @@ public class AudioSubItem
 
 public class AudioItem
 {
-    public string Name;
     public string category;
     public AudioSubItem[] subItems = { new AudioSubItem() };
 }
@@ -39,7 +38,7 @@ public class AudioController
             _categoryVolumes[parts[0]] = 1f;
             foreach (string name in parts[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
             {
-                _items[name] = new AudioItem { Name = name, category = parts[0] };
+                _items[name] = new AudioItem { category = parts[0] };
             }
         }
     }

@@ -7,8 +7,6 @@ public class FSprite : FNode
 {
     public FAtlasElement element;
     public Color color = Color.white;
-    public float anchorX = 0.5f;
-    public float anchorY = 0.5f;
 
     public FSprite(string elementName) : this(Futile.atlasManager.GetElementWithName(elementName))
     {
