@@ -93,15 +93,20 @@ public static class Program
         Time.deltaTime = FrameSeconds;
         Time.time += FrameSeconds;
 
-        for (int i = 0; i < UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Length; i++)
-            StartOnce(UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()[i]);
-
-        for (int i = 0; i < UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Length; i++)
+        ForEachBehaviour(StartOnce);
+        ForEachBehaviour(behaviour =>
         {
-            MonoBehaviour behaviour = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()[i];
             StartOnce(behaviour);
             Call(behaviour, "Update");
-        }
+        });
+    }
+
+    // Behaviours added meanwhile are reached too.
+    private static void ForEachBehaviour(Action<MonoBehaviour> action)
+    {
+        MonoBehaviour[] behaviours;
+        for (int i = 0; i < (behaviours = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()).Length; i++)
+            action(behaviours[i]);
     }
 
     private static void StartOnce(MonoBehaviour behaviour)

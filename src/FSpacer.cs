@@ -53,8 +53,9 @@ public class FSpacer : FContainer
         float thickness = 0;
         foreach (FNode node in nodes)
         {
-            length += horizontal ? SizeOf(node).x : SizeOf(node).y;
-            thickness = Mathf.Max(thickness, horizontal ? SizeOf(node).y : SizeOf(node).x);
+            Vector2 size = SizeOf(node);
+            length += horizontal ? size.x : size.y;
+            thickness = Mathf.Max(thickness, horizontal ? size.y : size.x);
         }
         length += spacing * Mathf.Max(0, nodes.Count - 1);
 
