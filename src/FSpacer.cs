@@ -22,20 +22,12 @@ public class FSpacer : FContainer
     public float spacing;
     public float marginTop;
     public float marginBottom;
-    public float marginLeft;
     public float marginRight;
 
     public FSpacer(FSpacerType type, bool autoUpdate)
     {
         _type = type;
         this.autoUpdate = autoUpdate;
-    }
-
-    public new void AddChild(FNode node)
-    {
-        base.AddChild(node);
-        if (autoUpdate)
-            UpdatePositions();
     }
 
     public void AddStaticChild(FNode node)
@@ -59,11 +51,11 @@ public class FSpacer : FContainer
         }
         length += spacing * Mathf.Max(0, nodes.Count - 1);
 
-        _width = marginLeft + marginRight + (horizontal ? length : thickness);
+        _width = marginRight + (horizontal ? length : thickness);
         _height = marginTop + marginBottom + (horizontal ? thickness : length);
 
         // Rows run left to right, columns top to bottom.
-        float cursor = horizontal ? -_width * 0.5f + marginLeft : _height * 0.5f - marginTop;
+        float cursor = horizontal ? -_width * 0.5f : _height * 0.5f - marginTop;
         foreach (FNode node in nodes)
         {
             Vector2 size = SizeOf(node);
@@ -75,7 +67,7 @@ public class FSpacer : FContainer
             }
             else
             {
-                node.x = (marginLeft - marginRight) * 0.5f;
+                node.x = 0f - marginRight * 0.5f;
                 node.y = cursor - size.y * 0.5f;
                 cursor -= size.y + spacing;
             }
@@ -88,10 +80,6 @@ public class FSpacer : FContainer
             return new Vector2(((FSprite)node).width, ((FSprite)node).height);
         if (node is FLabel)
             return new Vector2(((FLabel)node).textRect.width * node.scaleX, ((FLabel)node).textRect.height * node.scaleY);
-        if (node is FLabelShadow)
-            return new Vector2(((FLabelShadow)node).textRect.width * node.scaleX, ((FLabelShadow)node).textRect.height * node.scaleY);
-        if (node is FSpacer)
-            return new Vector2(((FSpacer)node).width * node.scaleX, ((FSpacer)node).height * node.scaleY);
         return new Vector2(0, 0);
     }
 

@@ -69,6 +69,7 @@ public class GamePage : Page, FSingleTouchableInterface
         ScoresAndAchievementsManager.instance.LoadScores();
 
         NoodleBackHandler.PopStack();
+        _monster.LookAhead();
         _monster.Close(true, 0f);
         AdManager.instance.ShowInterstitial();
         AdManager.instance.CreateBanner();

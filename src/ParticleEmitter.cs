@@ -180,7 +180,7 @@ public class ParticleEmitter : FContainer
         Color color;
         if (colorTypes == ColorTypes.HSL)
         {
-            p.hue = (p.hue + p.hueSpeed * time) % 1f;
+            p.hue = ((p.hue + p.hueSpeed * time) % 1f + 1f) % 1f;
             color = ColorFromHSL(p.hue, p.saturation, p.lumination);
             color.a = 1f - colorEaseMethod(t);
         }

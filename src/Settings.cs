@@ -48,7 +48,6 @@ public class Settings
 
     public void Save()
     {
-        // Doesn't matter is _instance or this cause settings are singletons
         SavedData.Save(this, _key);
     }
 	
@@ -56,7 +55,7 @@ public class Settings
 	{
 		_instance = new Settings();
 		
-		Save();
+		_instance.Save();
 	}
 	
 	public static Settings instance

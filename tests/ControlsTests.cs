@@ -169,9 +169,10 @@ public class ControlsTests
         FSprite sprite = new FSprite("Logo");
         Effects.ScaleToFitWidth(sprite, 140);
         Assert.Equal(0.5f, sprite.scale);
-        FSpacer spacer = new FSpacer(FSpacerType.Horizontal, true);
+        FSpacer spacer = new FSpacer(FSpacerType.Horizontal, false);
         spacer.AddChild(new FSprite("Logo"));
         spacer.AddChild(new FSprite("Logo"));
+        spacer.UpdatePositions();
         Effects.ScaleToFitWidth(spacer, 280);
         Assert.Equal(0.5f, spacer.scale);
     }
@@ -222,6 +223,12 @@ public class ControlsTests
         Effects.InitEmitter_Line_Star_Blast(line, new Vector2(0, 0), 1);
         Settings.instance.qualityLevel = QualityLevel.High;
         Assert.Equal(25, line.maxParticles);
+        // Hues from -1 to 1 wrap round: every particle has one channel at its lowest.
+        Futile.stage.AddChild(line);
+        InGame.Run(0.2f);
+        float lowest = line.lumination - line.saturation * Mathf.Min(line.lumination, 1f - line.lumination);
+        Assert.All(InGame.Nodes(line).OfType<FSprite>(), p => Assert.Equal(lowest, Mathf.Min(p.color.r, Mathf.Min(p.color.g, p.color.b)), 3));
+        line.RemoveFromContainer();
     }
 
     [Fact]

@@ -25,6 +25,7 @@ public class RoundTests
         Assert.Contains("FLabel, (0, 20), 50\n", dumps[1]);
         Assert.Contains("Best: 50", dumps[1]);
         Assert.DoesNotContain("Medal", dumps[1]);
+        Assert.Contains("FSprite, (-48, 0), Pupil", dumps[1]);
         Assert.Contains("FLabel, (0, 20), 120\n", dumps[2]);
         Assert.Contains("NEW RECORD!", dumps[2]);
         Assert.Contains("Medal_Bronze_2", dumps[2]);

@@ -46,6 +46,17 @@ public class StartTests
     }
 
     [Fact]
+    public void ResetSettingsAreSavedAsTheDefaults()
+    {
+        InGame.Run(0.1f);
+        Settings.instance.musicOn = false;
+        Settings.instance.Save();
+        Settings.instance.Reset();
+        Settings.instance.Load();
+        Assert.True(Settings.instance.musicOn);
+    }
+
+    [Fact]
     public void SoundFilesReplaceTheirItemsAndSoundsPlay()
     {
         string directory = Player.NewDirectory();

@@ -148,14 +148,12 @@ public class FAtlasElement
 // A font file holds "lineHeight=", "advance=" and "chars=" lines: every glyph has the same advance.
 public class FFont
 {
-    public readonly string name;
     public readonly float lineHeight;
     public readonly float advance;
     private readonly Dictionary<char, FAtlasElement> _glyphs = new Dictionary<char, FAtlasElement>();
 
     public FFont(string name, string config)
     {
-        this.name = name;
         Dictionary<string, string> values = config.Split('\n')
             .Select(line => line.TrimEnd('\r'))
             .Where(line => line.Contains("=") && !line.StartsWith("#"))
