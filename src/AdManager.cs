@@ -157,7 +157,8 @@ public class AdManager
                         Debug.Log("[AdManager] No ads available (" + placement + ")!");
                     }
                 }
-                InterstitialShown(placement);
+                if (adshown)
+                    InterstitialShown(placement);
             }
             CacheInterstitials();
         }
@@ -185,7 +186,8 @@ public class AdManager
     public void OnApplicationPause(bool pauseStatus)
     {
         int nrOfSessions = PlayerPrefs.GetInt("NrOfSessions", 0);
-        nrOfSessions++;
+        if (pauseStatus == false)
+            nrOfSessions++;
         PlayerPrefs.SetInt("NrOfSessions", nrOfSessions);
 
         Chartboost.init(CHARTBOOST_APP_ID_ANDROID, CHARTBOOST_APP_SIGNATURE_ANDROID, CHARTBOOST_APP_ID_IOS, CHARTBOOST_APP_SIGNATURE_IOS, true);

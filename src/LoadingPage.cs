@@ -31,11 +31,6 @@ public class LoadingPage : Page
 	{
 		TextManager.GetInstance();
 
-		if(!Settings.instance.language.Equals(string.Empty))
-		{
-			TextManager.GetInstance().LoadLanguage(Settings.instance.language);
-		}		
-		
 		Futile.atlasManager.LoadAtlas("Atlases/Game");
 		Futile.atlasManager.LoadFont("Font", "Font", "Atlases/Font", 0, 0);
 		Futile.atlasManager.LoadFont("Font_Big", "Font_Big", "Atlases/Font_Big", 0, 0);
@@ -44,9 +39,6 @@ public class LoadingPage : Page
 		Stats.instance.Load();
 		LocalAchievements.instance.Load();
         Splatters.instance.Load();
-
-		SoundPlayer.instance.SetVolume("Sound FXs", Settings.instance.soundFxOn ? 1.0f : 0.0f);
-		AudioController.EnableMusic(Settings.instance.musicOn);
 
         // Check data version
         int lastPlayedVersion = 0;
@@ -69,6 +61,14 @@ public class LoadingPage : Page
             LocalAchievements.instance.Reset();
             LocalAchievements.instance.Save();
         }
+
+		if(!Settings.instance.language.Equals(string.Empty))
+		{
+			TextManager.GetInstance().LoadLanguage(Settings.instance.language);
+		}		
+		
+		SoundPlayer.instance.SetVolume("Sound FXs", Settings.instance.soundFxOn ? 1.0f : 0.0f);
+		AudioController.EnableMusic(Settings.instance.musicOn);
 
         UnityEngine.PlayerPrefs.SetInt(_key_last_version_played, 2);
 

@@ -332,7 +332,7 @@ public class Monster : FSpacer
         // Reset to 1 before fitting so an earlier shrink does not accumulate. The fitted scale
         // becomes the base the blink oscillates around.
         _labelRecord.scale = 1f;
-        Effects.ScaleToFitWidth(_labelRecord, Futile.screen.width* _scoreSpacer.scale - Defines.GUI_SPACING * 4);
+        Effects.ScaleToFitWidth(_labelRecord, Futile.screen.width / _scoreSpacer.scale - Defines.GUI_SPACING * 4);
         _labelRecordScale = _labelRecord.scale;
         _scoreSpacer.UpdatePositions();
     }

@@ -64,9 +64,8 @@ public class NoodleBackHandler : MonoBehaviour
     private void Update()
     {
         State currState = this.getState();
-        // Stack.Peek throws on an empty stack, so a delegate must have been pushed before this
-        // runs.
-        BackDelegate backDelegit = this.delegateStack.Peek();
+        // No delegate is pushed with BOOT_BASE: until one is, a back press does nothing.
+        BackDelegate backDelegit = this.delegateStack.Count > 0 ? this.delegateStack.Peek() : null;
 
         // Unity reports the Android back button as Escape.
         if (Input.GetKeyUp(KeyCode.Escape))

@@ -105,7 +105,7 @@ public class ScoresGraph : FSpacer, FCapturedTouchableInterface, FSingleTouchabl
                     medal.y = bar.y + bar.height * 0.5f - medal.height * medal.scale * 0.5f - Defines.GUI_SPACING;
                     if (medal.y - medal.height * medal.scale * 0.5f < bar.y - bar.height * 0.5f)
                     {
-                        medal.y = bar.y - bar.height + medal.height * medal.scale * 0.5f + Defines.GUI_SPACING;
+                        medal.y = bar.y - bar.height * 0.5f + medal.height * medal.scale * 0.5f + Defines.GUI_SPACING;
                     }
                     this.AddChild(medal);
                 }

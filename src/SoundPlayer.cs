@@ -52,7 +52,7 @@ public class SoundPlayer : MonoBehaviour
                 return false;
             }
 
-            if (filename.IndexOf(fileType) > -1)
+            if (filename.EndsWith("." + fileType))
             {
                 return true; 
             }
@@ -76,6 +76,7 @@ public class SoundPlayer : MonoBehaviour
             yield return www; 
         }
         AudioClip clip = www.GetAudioClip(false);
+        www.Dispose();
 
         string[] parts = path.Split('\\');
         clip.name = parts[parts.Length-1];

@@ -122,6 +122,6 @@ public class RoundTests
         Assert.Contains("AudioController: all paused", output);
         Assert.Contains("AudioController: all resumed", output);
         Assert.Contains("Chartboost: interstitial shown (PageTitle)", output);
-        Assert.Contains("\"NrOfSessions\": 5", Prefs(directory));
+        Assert.Contains("\"NrOfSessions\": 4", Prefs(directory));
     }
 }

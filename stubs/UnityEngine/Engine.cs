@@ -209,7 +209,7 @@ namespace UnityEngine
     }
 
     // Loads a file:// sound at once; the clip is named after the file.
-    public class WWW
+    public class WWW : IDisposable
     {
         readonly AudioClip _clip;
 
@@ -221,5 +221,8 @@ namespace UnityEngine
         public AudioClip audioClip { get { return _clip; } }
 
         public AudioClip GetAudioClip(bool threeD) { return _clip; }
+
+        // Nothing is held open here: the clip is made from the file's name alone.
+        public void Dispose() { }
     }
 }
