@@ -123,9 +123,9 @@ public class AdManager
         if (PlayerPrefs.GetInt("NrOfSessions", 0) > 3)
         {
             double timeNow = (DateTime.UtcNow - DateTime.MinValue).TotalSeconds;
-            double lastAdShwnTime = Convert.ToDouble(PlayerPrefs.GetString("LastAdShownTime", "0"));
-            Debug.Log("[AdManager] Last ad shown at " + lastAdShwnTime + " (time passed: " + (timeNow - lastAdShwnTime) + ")");
-            if (timeNow - lastAdShwnTime > 180f)
+            double lastAdShownTime = Convert.ToDouble(PlayerPrefs.GetString("LastAdShownTime", "0"));
+            Debug.Log("[AdManager] Last ad shown at " + lastAdShownTime + " (time passed: " + (timeNow - lastAdShownTime) + ")");
+            if (timeNow - lastAdShownTime > 180f)
             {
                 Debug.Log("[AdManager] Attempting to display ad (" + placement + ")!");
                 if (NoodleNews.HasPopup())

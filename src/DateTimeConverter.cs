@@ -29,15 +29,15 @@ public class DateTimeConverter : JsonConverter
 	
 	public override object ReadJson(Type type, Dictionary<string, object> value)
 	{		
-		int _y = int.Parse(value["y"].ToString());
-		int _m = int.Parse(value["m"].ToString());
-		int _d = int.Parse(value["d"].ToString());
+		int year = int.Parse(value["y"].ToString());
+		int month = int.Parse(value["m"].ToString());
+		int day = int.Parse(value["d"].ToString());
 		
-		int _hh = int.Parse(value["hh"].ToString());
-		int _mm = int.Parse(value["mm"].ToString());
-		int _ss = int.Parse(value["ss"].ToString());
+		int hour = int.Parse(value["hh"].ToString());
+		int minute = int.Parse(value["mm"].ToString());
+		int second = int.Parse(value["ss"].ToString());
 		
-		DateTime date = new DateTime(_y, _m, _d, _hh, _mm, _ss);
+		DateTime date = new DateTime(year, month, day, hour, minute, second);
 
 		return date;
 	}

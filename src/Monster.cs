@@ -225,9 +225,9 @@ public class Monster : FSpacer
                 _warning.MoveBehindOtherNode(_scoreSpacer);
                 // Remember the final scale, start at 0 and tween back up, so the hint pops in
                 // after 0.25 s.
-                float _warningTargetScale = _warning.scale;
+                float warningTargetScale = _warning.scale;
                 _warning.scale = 0;
-                Go.to(_warning, .3f, new TweenConfig().setDelay(0.25f).floatProp("scale", _warningTargetScale).setEaseType(EaseType.BackOut));
+                Go.to(_warning, .3f, new TweenConfig().setDelay(0.25f).floatProp("scale", warningTargetScale).setEaseType(EaseType.BackOut));
             }
         }
     }

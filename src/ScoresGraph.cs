@@ -112,20 +112,20 @@ public class ScoresGraph : FSpacer, FCapturedTouchableInterface, FSingleTouchabl
             }
         }
 
-        FSprite linet = new FSprite("Blank");
-        linet.color = Defines.COLOR_STATS_LIGHT;
-        linet.width = this.width + lineWidth;
-        linet.height = lineWidth;
-        linet.x = -lineWidth * 0.5f;
-        linet.y = -height * 0.5f;
-        this.AddChild(linet);
+        FSprite lineBottom = new FSprite("Blank");
+        lineBottom.color = Defines.COLOR_STATS_LIGHT;
+        lineBottom.width = this.width + lineWidth;
+        lineBottom.height = lineWidth;
+        lineBottom.x = -lineWidth * 0.5f;
+        lineBottom.y = -height * 0.5f;
+        this.AddChild(lineBottom);
 
-        FSprite linel = new FSprite("Blank");
-        linel.color = Defines.COLOR_STATS_LIGHT;
-        linel.width = lineWidth;
-        linel.height = this.height;
-        linel.x = -this.width * 0.5f;
-        this.AddChild(linel);
+        FSprite lineLeft = new FSprite("Blank");
+        lineLeft.color = Defines.COLOR_STATS_LIGHT;
+        lineLeft.width = lineWidth;
+        lineLeft.height = this.height;
+        lineLeft.x = -this.width * 0.5f;
+        this.AddChild(lineLeft);
 
 
         FLabel label = new FLabel("Font_Small", "" + maxScore.ToString("#,##0"));

@@ -34,9 +34,9 @@ public class Settings
             {
                 _instance = JsonReader.Deserialize<Settings>(savedData.decryptedData);
             }
-            catch(Exception _exception)
+            catch(Exception ex)
             {
-                Debug.Log(string.Empty+_exception);
+                Debug.Log(string.Empty+ex);
                 _instance = new Settings();
             }
         }

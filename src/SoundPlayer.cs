@@ -229,10 +229,10 @@ public class SoundPlayer : MonoBehaviour
         {
             if(_instance == null)
             {
-                GameObject _soundPlayerGameObject = new GameObject("SoundPlayer");
-                _instance = _soundPlayerGameObject.AddComponent<SoundPlayer>();
+                GameObject soundPlayerObject = new GameObject("SoundPlayer");
+                _instance = soundPlayerObject.AddComponent<SoundPlayer>();
 
-                _instance.soundPlayerGameObject = _soundPlayerGameObject;
+                _instance.soundPlayerGameObject = soundPlayerObject;
             }
 
             return _instance;
