@@ -41,9 +41,7 @@ public class AdManager
         {
             NoodleBackHandler.Instance.chartboostUp = false;
             Debug.Log("NoodleBackHandler chartboostUp = false");
-            {
-                MmmFingersMain.instance.EnableInput();
-            }
+            MmmFingersMain.instance.EnableInput();
         };
 
         ChartboostAndroidManager.didCacheInterstitialEvent += (obj) =>

@@ -37,8 +37,6 @@ public class DateTimeConverter : JsonConverter
 		int minute = int.Parse(value["mm"].ToString());
 		int second = int.Parse(value["ss"].ToString());
 		
-		DateTime date = new DateTime(year, month, day, hour, minute, second);
-
-		return date;
+		return new DateTime(year, month, day, hour, minute, second);
 	}
 }

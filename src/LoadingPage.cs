@@ -47,7 +47,7 @@ public class LoadingPage : Page
             lastPlayedVersion = UnityEngine.PlayerPrefs.GetInt(_key_last_version_played);
         }
 
-        if (lastPlayedVersion < 2)
+        if (lastPlayedVersion < Defines.DELETE_BEFORE_VERSION)
         {
             UnityEngine.Debug.Log("Data was saved with an older version, starting with a clean slate.");
 
@@ -70,11 +70,11 @@ public class LoadingPage : Page
 		SoundPlayer.instance.SetVolume("Sound FXs", Settings.instance.soundFxOn ? 1.0f : 0.0f);
 		AudioController.EnableMusic(Settings.instance.musicOn);
 
-        UnityEngine.PlayerPrefs.SetInt(_key_last_version_played, 2);
+        UnityEngine.PlayerPrefs.SetInt(_key_last_version_played, Defines.VERSION);
 
         if (!UnityEngine.PlayerPrefs.HasKey(_key_first_version_played))
         {
-            UnityEngine.PlayerPrefs.SetInt(_key_first_version_played, 2);
+            UnityEngine.PlayerPrefs.SetInt(_key_first_version_played, Defines.VERSION);
         }
 
         UnityEngine.PlayerPrefs.Save();

@@ -10,7 +10,7 @@ public class Achievement {
 	public float percentageReported = 0;
 	
 	public float CalcPercentage() {
-		float p = (float)valueCurrent / (float)valueNeeded * 100;
+		float p = (float)valueCurrent / valueNeeded * 100;
 		p = Mathf.Clamp(p, 0, 100);
 		
 		return p;
@@ -47,7 +47,7 @@ public class LocalAchievements {
 					_achievementsById.Add(a.achievementId, a);
 				} 
 			} catch(Exception ex) {
-				Debug.Log(string.Empty+ex);
+				Debug.Log(ex);
 				Reset();
 			}
 		} else {
@@ -205,7 +205,7 @@ public class LocalAchievements {
 		if (completion >= 100f) {
 			Achievement achievement = _achievementsById[Achievements.Done];
 			total = Medal.rankStatesValues[2] * 4 - Medal.rankStatesValues[1] * 4;
-			sum = ((long)achievement.valueCurrent) - Medal.rankStatesValues[1] * 4;
+			sum = achievement.valueCurrent - Medal.rankStatesValues[1] * 4;
 			
 			completion += Mathf.Clamp01(sum / total) * 100;
 		}

@@ -20,12 +20,12 @@ public class NMUtils {
 	public static void LogNode(FNode node, int depth = 1) {
 		if (node.GetType() == typeof(FSprite)) {
 			FSprite sprite = node as FSprite;
-			Debug.Log(string.Empty + '-'.Repeat(depth) + sprite + ", (" + sprite.x + ", " + sprite.y + "), " + sprite.element.name);
+			Debug.Log('-'.Repeat(depth) + sprite + ", (" + sprite.x + ", " + sprite.y + "), " + sprite.element.name);
 		} else if (node.GetType() == typeof(FLabel)) {
 			FLabel label = node as FLabel;
-			Debug.Log(string.Empty + '-'.Repeat(depth) + label + ", (" + label.x + ", " + label.y + "), " + label.text);
+			Debug.Log('-'.Repeat(depth) + label + ", (" + label.x + ", " + label.y + "), " + label.text);
 		} else {
-			Debug.Log(string.Empty + '-'.Repeat(depth) + node);
+			Debug.Log('-'.Repeat(depth) + node);
 		}
 	}
 	

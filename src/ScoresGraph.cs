@@ -128,7 +128,7 @@ public class ScoresGraph : FSpacer, FCapturedTouchableInterface, FSingleTouchabl
         this.AddChild(lineLeft);
 
 
-        FLabel label = new FLabel("Font_Small", "" + maxScore.ToString("#,##0"));
+        FLabel label = new FLabel("Font_Small", maxScore.ToString("#,##0"));
         label.color = Defines.TEXT_COLOR;
         label.scale = 0.5f;
         label.anchorX = 0;

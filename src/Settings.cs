@@ -36,7 +36,7 @@ public class Settings
             }
             catch(Exception ex)
             {
-                Debug.Log(string.Empty+ex);
+                Debug.Log(ex);
                 _instance = new Settings();
             }
         }
