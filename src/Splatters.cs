@@ -27,7 +27,7 @@ public class Splatters
             }
             catch (Exception exception)
             {
-                Debug.Log(string.Empty + exception);
+                Debug.Log(exception);
                 _instance = new Splatters();
             }
         }

@@ -58,7 +58,7 @@ public class Stats
             }
             catch (Exception exception)
             {
-                Debug.Log(string.Empty + exception);
+                Debug.Log(exception);
                 _instance = new Stats();
             }
         }
